@@ -144,12 +144,10 @@ public class GameController : MonoBehaviour
         {
             if (DestinationTrigger.Comp == false)
             {
-                // Once a delivery starts, these flags are cleared and the vehicle made
-                // non-kinematic every frame while running, which overrides any kinematic set
-                // elsewhere.
+                // While the level runs, these flags are cleared every frame; the vehicle keeps
+                // whatever kinematic state StartGame, the pick-up or passengerentercar gave it.
                 DestinationTrigger.Comp = false;
                 DestinationTrigger.Fail = false;
-                Trucks[PlayerPrefs.GetInt("SelectedTruck", 0)].GetComponent<Rigidbody>().isKinematic = false;
                 // The failed flag makes Fail run once at timeout even though currenttime stays at
                 // or below zero on later frames.
                 if (currenttime <= 0 && !failed)
@@ -289,8 +287,11 @@ public class GameController : MonoBehaviour
         }
         else if (PlayerPrefs.GetInt("SelectedLevel") == 5)
         {
-            // The mode is not capped here, so it can pass the last Environments entry.
-            PlayerPrefs.SetInt("SelectedMode", PlayerPrefs.GetInt("SelectedMode",0)+1);
+            // At most three modes exist, 0 to 2: the last map's level 5 goes to its own level 0.
+            if (PlayerPrefs.GetInt("SelectedMode", 0) < 2)
+            {
+                PlayerPrefs.SetInt("SelectedMode", PlayerPrefs.GetInt("SelectedMode",0)+1);
+            }
             PlayerPrefs.SetInt("SelectedLevel", 0);
         }
         DestinationTrigger.Comp = false;
@@ -322,10 +323,11 @@ public class GameController : MonoBehaviour
                 }
                 else if (PlayerPrefs.GetInt("SelectedLevel") == 5)
                 {
-                    PlayerPrefs.SetInt("UnlockedLevel", 0);
-                    // At most three modes can be unlocked, 0 to 2.
+                    // At most three modes can be unlocked, 0 to 2; the levels lock again only on
+                    // a newly unlocked mode.
                     if (PlayerPrefs.GetInt("UnlockedMode", 0) < 2)
                     {
+                        PlayerPrefs.SetInt("UnlockedLevel", 0);
                         PlayerPrefs.SetInt("UnlockedMode", PlayerPrefs.GetInt("UnlockedMode", 0) + 1);
                     }
                 }

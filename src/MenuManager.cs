@@ -288,11 +288,16 @@ public class MenuManager : MonoBehaviour
     }
     /// <summary>
     /// Panels are checked in order of depth so Escape closes the open screen and returns to its
-    /// parent; on the main panel it opens the exit prompt.
+    /// parent; the exit prompt opens over the main panel, so it is checked first, and on the main
+    /// panel Escape opens it.
     /// </summary>
     public void Back()
     {
-        if (Panels[0].activeInHierarchy == true)
+        if (Panels[4].activeInHierarchy == true)
+        {
+            ExitNo();
+        }
+        else if (Panels[0].activeInHierarchy == true)
         {
             Exit();
         }
@@ -310,10 +315,6 @@ public class MenuManager : MonoBehaviour
         {
             Panels[2].SetActive(false);
             Panels[6].SetActive(true);
-        }
-        else if (Panels[4].activeInHierarchy == true)
-        {
-            ExitNo();
         }
     }
 }
