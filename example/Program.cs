@@ -31,6 +31,10 @@ public static class Host
                 Console.WriteLine("Commands: " + Commands);
             }
         }
+        if (Engine.Ended)
+        {
+            Console.WriteLine("The game quit.");
+        }
     }
 
     /// <summary>
@@ -51,8 +55,8 @@ public static class Host
     public static void Do(string line)
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        GameObject target = words.Length > 1 ? Find(words[1]) : null;
-        GameObject other = words.Length > 2 ? Find(words[2]) : null;
+        GameObject target = words.Length > 1 ? OnScreen(words[1]) : null;
+        GameObject other = words.Length > 2 ? OnScreen(words[2]) : null;
         switch (words.FirstOrDefault())
         {
             case null:
@@ -69,26 +73,26 @@ public static class Host
                     Step();
                 }
                 break;
-            case "click" when target != null && target.activeInHierarchy && target.GetComponent<Button>() && target.GetComponent<Button>().enabled:
-                target.GetComponent<Button>().onClick.Invoke();
+            case "click" when target && target.GetComponent<Button>() is Button button && button.enabled:
+                button.onClick.Invoke();
                 break;
             case "click":
                 Console.WriteLine(words[1] + " is not a button on screen that can be clicked");
                 return;
-            case "enter" when target && target.activeInHierarchy && other && other.activeInHierarchy:
-            case "exit" when target && target.activeInHierarchy && other && other.activeInHierarchy:
+            case "enter" when target && other:
+            case "exit" when target && other:
                 string message = words[0] == "enter" ? "OnTriggerEnter" : "OnTriggerExit";
                 target.SendMessage(message, other.GetComponent<Collider>());
                 other.SendMessage(message, target.GetComponent<Collider>());
                 break;
-            case "hit" when target && target.activeInHierarchy:
+            case "hit" when target:
                 target.SendMessage("OnCollisionEnter", new Collision());
                 target.SendMessage("OnCollisionExit", new Collision());
                 break;
             case "enter":
             case "exit":
             case "hit":
-                Console.WriteLine("not in the scene: " + string.Join(" ", words.Skip(1)));
+                Console.WriteLine("not on screen: " + string.Join(" ", words.Skip(1)));
                 return;
             default:
                 throw new ArgumentException(line);
@@ -102,6 +106,12 @@ public static class Host
     public static GameObject Find(string name)
     {
         return Engine.Objects.Where(o => o.name == name).OrderByDescending(o => o.activeInHierarchy).FirstOrDefault();
+    }
+
+    static GameObject OnScreen(string name)
+    {
+        GameObject found = Find(name);
+        return found && found.activeInHierarchy ? found : null;
     }
 
     /// <summary>
@@ -122,7 +132,8 @@ public static class Host
     /// </summary>
     public static void Show()
     {
-        Console.WriteLine("Cash " + PlayerPrefs.GetInt("Cash") + ", time scale " + Time.timeScale + ", scene " + Application.loadedLevel);
+        string steering = RCC_Settings.instance.useAccelerometerForSteering ? "accelerometer" : RCC_Settings.instance.useSteeringWheelForSteering ? "steering wheel" : "buttons";
+        Console.WriteLine("Cash " + PlayerPrefs.GetInt("Cash") + ", time scale " + Time.timeScale + ", scene " + Application.loadedLevel + ", steering " + steering);
         foreach (GameObject root in Engine.Objects.Where(o => o.transform.parent == null).ToList())
         {
             Show(root.transform, "");

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -31,7 +32,18 @@ public abstract class Play
     protected void OpenLevel(params (string key, int value)[] prefs)
     {
         Open(prefs);
-        Do("click Play", "click PlayVehicle", "click PlayMode", "click PlayLevel");
+        PlayLevel();
+    }
+
+    protected static void PlayLevel() => Do("click Play", "click PlayVehicle", "click PlayMode", "click PlayLevel");
+
+    /// <summary>
+    /// Plays the level from the intro to the delivery: the reward panel is up.
+    /// </summary>
+    protected void Deliver(int level, params (string key, int value)[] prefs)
+    {
+        OpenLevel(prefs.Append(("SelectedLevel", level)).ToArray());
+        Do("wait 6", "click StartGame", "enter Passenger" + level + " Truck0", "wait 4", "enter Destination" + level + " Truck0");
     }
 
     protected static void Do(params string[] commands)
