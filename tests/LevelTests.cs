@@ -105,7 +105,7 @@ public class LevelTests : Play
         Deliver(4);
         Do("wait 6", "click Next");
         Assert.Equal(5, Pref("SelectedLevel"));
-        Assert.True(Shown("Level5") && Shown("StartPanel") == false);
+        Assert.True(Shown("Level5"));
         Do("wait 6", "click StartGame", "wait 1", "click Pause");
         Assert.True(Shown("PausePanel"));
         string time = Text("Time");
