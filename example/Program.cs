@@ -147,7 +147,7 @@ public static class Host
             return;
         }
         string place = "at " + transform.position + " facing " + transform.eulerAngles.y.ToString("0");
-        IEnumerable<string> parts = transform.gameObject.GetComponents<Component>().Select(component => component switch
+        List<string> parts = transform.gameObject.GetComponents<Component>().Select(component => component switch
         {
             Text text => "\"" + text.text + "\"",
             Button button => button.enabled ? "button" : "button disabled",
@@ -159,7 +159,7 @@ public static class Host
             bl_MiniMapItem marker => marker.enabled ? "minimap marker on" : "minimap marker off",
             Pedestrianmove walk => walk.enabled ? "walking " + place : "",
             _ => ""
-        }).Where(part => part != "");
+        }).Where(part => part != "").ToList();
         string line = indent + transform.gameObject.name + (parts.Any() ? ": " + string.Join(", ", parts) : "");
         Console.WriteLine(line);
         for (int i = 0; i < transform.childCount; i++)

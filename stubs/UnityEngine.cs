@@ -147,7 +147,8 @@ namespace UnityEngine
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
             Vector3 d = target - current;
-            return d.magnitude <= maxDistanceDelta ? target : current + d * (maxDistanceDelta / d.magnitude);
+            float distance = d.magnitude;
+            return distance <= maxDistanceDelta ? target : current + d * (maxDistanceDelta / distance);
         }
 
         public override string ToString() => $"({x:0.##}, {y:0.##}, {z:0.##})";
