@@ -153,6 +153,7 @@ public class GameController : MonoBehaviour
                 if (currenttime <= 0 && !failed)
                 {
                     failed = true;
+                    Panels[0].SetActive(false);
                     Fail();
                 }
                 else
@@ -169,6 +170,8 @@ public class GameController : MonoBehaviour
         if (DestinationTrigger.Comp == true)
         {
             DestinationTrigger.Comp = false;
+            // The delivery stops the timer, so it cannot fail the level before Complete runs.
+            Starttime = false;
             Trucks[PlayerPrefs.GetInt("SelectedTruck", 0)].GetComponent<Rigidbody>().isKinematic = true;
             // Rewards scale with the level: at LevelNo 2, Coin is 900–1497 and Bonus 90–147, since
             // Random.Range excludes its upper int bound.

@@ -36,10 +36,14 @@ public class LevelTests : Play
         Assert.InRange(int.Parse(Text("Time")), 49, 50);
         Printed();
         Do("wait 51");
-        Assert.True(Shown("FailPanel"));
+        Assert.True(Shown("FailPanel") && !Shown("HUD"));
         Assert.Equal(0, Time.timeScale);
         Do("wait 2");
         Assert.Equal(1, Ads(Printed()));
+
+        OpenLevel();
+        Do("wait 6", "click StartGame", "enter Passenger0 Truck0", "wait 56", "enter Destination0 Truck0", "wait 6");
+        Assert.True(Shown("CompletePanel") && !Shown("FailPanel"));
     }
 
     [Fact]
