@@ -7,7 +7,7 @@ public class LevelTests : Play
     static int Ads(string printed) => printed.Split("[ad]").Length - 1;
 
     [Fact]
-    public void G1_TruckWaitsFrozenThroughTheIntroUntilStartGame()
+    public void TruckWaitsFrozenThroughTheIntroUntilStartGame()
     {
         OpenLevel(("SelectedLevel", 1));
         Assert.True(Frozen("Truck0"));
@@ -29,7 +29,7 @@ public class LevelTests : Play
     }
 
     [Fact]
-    public void G2_TimerCountsDownAndFailsOnceAtZero()
+    public void TimerCountsDownAndFailsOnceAtZero()
     {
         OpenLevel();
         Do("wait 6", "click StartGame", "wait 10");
@@ -47,7 +47,7 @@ public class LevelTests : Play
     }
 
     [Fact]
-    public void G3_PickUpFreezesTheTruckWhileThePassengerWalksThenGivesControlBack()
+    public void PickUpFreezesTheTruckWhileThePassengerWalksThenGivesControlBack()
     {
         OpenLevel();
         Do("wait 6", "click StartGame", "enter Passenger0 TrafficCarBody");
@@ -65,7 +65,7 @@ public class LevelTests : Play
     }
 
     [Fact]
-    public void G4_DeliveryPaysTheRewardAndUnlocksOnlyFromTheFurthestLevel()
+    public void DeliveryPaysTheRewardAndUnlocksOnlyFromTheFurthestLevel()
     {
         Deliver(2, ("Cash", 100), ("UnlockedLevel", 2));
         int coin = int.Parse(Text("Coin")), bonus = int.Parse(Text("Bonus"));
@@ -92,7 +92,7 @@ public class LevelTests : Play
     }
 
     [Fact]
-    public void G5_ThreeHitsEmptyTheDamageSliderAndFail()
+    public void ThreeHitsEmptyTheDamageSliderAndFail()
     {
         OpenLevel();
         Do("wait 6", "click StartGame", "hit Truck0", "hit Truck0");
@@ -104,7 +104,7 @@ public class LevelTests : Play
     }
 
     [Fact]
-    public void G6_PauseResumeRestartMenuAndNext()
+    public void PauseResumeRestartMenuAndNext()
     {
         Deliver(4);
         Do("wait 6", "click Next");
@@ -131,7 +131,7 @@ public class LevelTests : Play
     }
 
     [Fact]
-    public void G7_TrafficCarStopsInsideTheStopZone()
+    public void TrafficCarStopsInsideTheStopZone()
     {
         OpenLevel();
         Do("enter StopZone TrafficCarBody");
@@ -141,7 +141,7 @@ public class LevelTests : Play
     }
 
     [Fact]
-    public void G8_FollowCameraSettlesBehindAndAboveTheTruckLookingAtIt()
+    public void FollowCameraSettlesBehindAndAboveTheTruckLookingAtIt()
     {
         foreach ((int level, string place) in new[] { (0, "(0, 5, -10)"), (1, "(91.34, 5, 45)") })
         {
@@ -155,7 +155,7 @@ public class LevelTests : Play
     }
 
     [Fact]
-    public void Slips_LastMapKeepsItsLevelsTruckStaysFrozenAndEscapeClosesTheExitPrompt()
+    public void LastMapKeepsItsLevelsTruckStaysFrozenAndEscapeClosesTheExitPrompt()
     {
         Deliver(5, ("SelectedMode", 2), ("UnlockedMode", 2), ("UnlockedLevel", 5));
         Assert.True(Frozen("Truck0"));

@@ -5,7 +5,7 @@ using Xunit;
 public class MenuTests : Play
 {
     [Fact]
-    public void M1_OpeningShowsCoinsOwnedVehicleSoundAndMapLocks()
+    public void OpeningShowsCoinsOwnedVehicleSoundAndMapLocks()
     {
         Open(("Cash", 250), ("UnlockedMode", 1), ("Sound", 0));
 
@@ -18,7 +18,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void M2_SoundOffAndControlsReachTheLevel()
+    public void SoundOffAndControlsReachTheLevel()
     {
         Open();
         Do("click Setting", "click Sound");
@@ -38,7 +38,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void M3_GarageWrapsBuysOnlyWithEnoughCashAndTheLevelUsesTheSelectedTruck()
+    public void GarageWrapsBuysOnlyWithEnoughCashAndTheLevelUsesTheSelectedTruck()
     {
         Open(("Cash", 2000), ("SelectedLevel", 1));
         Do("click Play", "click Previousveh");
@@ -60,7 +60,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void M4_LockedMapsAndLevelsAndTheChosenLevelLoads()
+    public void LockedMapsAndLevelsAndTheChosenLevelLoads()
     {
         Open(("UnlockedMode", 1), ("UnlockedLevel", 2));
         Do("click Play", "click PlayVehicle", "click Map2");
@@ -81,7 +81,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void M5_RateUsAndMoreGamesOpenTheirAddresses()
+    public void RateUsAndMoreGamesOpenTheirAddresses()
     {
         Open();
         Do("click RateUs", "click More");
@@ -91,7 +91,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void M6_EscapeStepsBackToTheExitPromptWhichClosesAndQuits()
+    public void EscapeStepsBackToTheExitPromptWhichClosesAndQuits()
     {
         Open();
         Do("click Play", "click PlayVehicle", "click PlayMode");
