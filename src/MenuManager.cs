@@ -199,10 +199,10 @@ public class MenuManager : MonoBehaviour
         Panels[6].SetActive(false);
         Levelstatus();
     }
-    public void SelectMode(int Levelno)
+    public void SelectMode(int Modeno)
     {
         Soundobj.transform.GetChild(0).gameObject.GetComponent<AudioSource>().Play();
-        PlayerPrefs.SetInt("SelectedMode", Levelno);
+        PlayerPrefs.SetInt("SelectedMode", Modeno);
         Panels[2].SetActive(true);
         Panels[6].SetActive(false);
         Levelstatus();
