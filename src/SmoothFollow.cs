@@ -19,10 +19,10 @@ public class SmoothFollow : MonoBehaviour {
 		{
 			// With no target set, the camera adopts the Player-tagged object but waits one frame
 			// before moving.
-			GameObject i = GameObject.FindGameObjectWithTag( "Player" );
-		 	if ( i != null )
+			GameObject player = GameObject.FindGameObjectWithTag( "Player" );
+		 	if ( player != null )
 		 	{
-				target = i.transform;
+				target = player.transform;
 			}
 		 	return;
 		}
