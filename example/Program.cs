@@ -160,8 +160,7 @@ public static class Host
             Pedestrianmove walk => walk.enabled ? "walking " + place : "",
             _ => ""
         }).Where(part => part != "").ToList();
-        string line = indent + transform.gameObject.name + (parts.Any() ? ": " + string.Join(", ", parts) : "");
-        Console.WriteLine(line);
+        Console.WriteLine(indent + transform.gameObject.name + (parts.Any() ? ": " + string.Join(", ", parts) : ""));
         for (int i = 0; i < transform.childCount; i++)
         {
             Show(transform.GetChild(i), indent + "  ");
